@@ -46,9 +46,9 @@ namespace Torvoza.ExcelComm {
                         if (cell != null) {
                             foreach (DataColumn dc in dt.Columns) {
                                 // Matching is by caption, not ColumnName. If the same caption
-                                // appears in two header cells, the second Add throws.
-                                if (dc.Caption == cell.StringCellValue) {
-                                    dicCol.Add(dc.ColumnName, j);
+                                // appears in two header cells, the first one is kept.
+                                if (dc.Caption == (cell.CellType == CellType.Numeric ? cell.ToString() : cell.StringCellValue)) {
+                                    dicCol.TryAdd(dc.ColumnName, j);
                                     break;
                                 }
                             }
@@ -84,7 +84,7 @@ namespace Torvoza.ExcelComm {
 
         private static object ConvertObjectByType(object value, Type type) {
             // Matching is on the short type name. Int64, Double and other types fall to the
-            // default case and get the text.
+            // default case and get the text; blank text leaves a value-type column DBNull.
             String typeString = type.Name;
 
             switch (typeString) {
@@ -101,7 +101,7 @@ namespace Torvoza.ExcelComm {
                     // Int16 columns also take the value from ConvertToInt.
                     return ConvertService.ConvertToInt(value);
                 default:
-                    return ConvertService.ConvertToString(value);
+                    return type.IsValueType && ConvertService.ConvertToString(value) == "" ? DBNull.Value : (object)ConvertService.ConvertToString(value);
             }
         }
     }

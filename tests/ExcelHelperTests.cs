@@ -46,19 +46,20 @@ namespace Torvoza.ExcelComm.Tests {
         [Fact]
         public void ReadsFirstSheetIntoColumnsByCaption() {
             string path = Save(new XSSFWorkbook(), ".xlsx",
-                new object[] { "Name", "Active", "Born", "Salary", "Age", "Kids" },
-                new object[] { "Ann", true, new DateTime(1990, 5, 17), 1234.5, 42.0, 2.0 },
-                new object[] { "Bob", false, new DateTime(2001, 1, 2), 10.0, 7.0, 0.0 });
+                new object[] { "Name", "Active", "Born", "Salary", "Age", "Kids", 2026.0 },
+                new object[] { "Ann", true, new DateTime(1990, 5, 17), 1234.5, 42.0, 2.0, 1.5 },
+                new object[] { "Bob", false, new DateTime(2001, 1, 2), 10.0, 7.0, 0.0, null });
             DataTable dt = NewTable();
             dt.Columns.Add("Name");
             dt.Columns.Add("Kids", typeof(short));
             dt.Columns.Add("Note");
+            dt.Columns.Add("Score", typeof(double)).Caption = "2026";
 
             ExcelHelper.ExcelToDataTable(path, dt);
 
             Assert.Equal(2, dt.Rows.Count);
-            Assert.Equal(new object[] { true, new DateTime(1990, 5, 17), 1234.5m, 42, "Ann", (short)2, DBNull.Value }, dt.Rows[0].ItemArray);
-            Assert.Equal(new object[] { false, new DateTime(2001, 1, 2), 10m, 7, "Bob", (short)0, DBNull.Value }, dt.Rows[1].ItemArray);
+            Assert.Equal(new object[] { true, new DateTime(1990, 5, 17), 1234.5m, 42, "Ann", (short)2, DBNull.Value, 1.5 }, dt.Rows[0].ItemArray);
+            Assert.Equal(new object[] { false, new DateTime(2001, 1, 2), 10m, 7, "Bob", (short)0, DBNull.Value, DBNull.Value }, dt.Rows[1].ItemArray);
         }
 
         [Fact]
