@@ -101,7 +101,7 @@ namespace Torvoza.ExcelComm {
                     // Int16 columns also take the value from ConvertToInt.
                     return ConvertService.ConvertToInt(value);
                 default:
-                    return type.IsValueType && ConvertService.ConvertToString(value) == "" ? DBNull.Value : (object)ConvertService.ConvertToString(value);
+                    return type.IsValueType && ConvertService.ConvertToString(value) == "" ? DBNull.Value : ConvertService.ConvertToString(value);
             }
         }
     }
